@@ -10,10 +10,10 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Metadata.Service.PreferencesContract;
-using QUAREVIA.Metadata.Service.PreferencesContract.Contract;
 
 namespace QUAREVIA.Metadata.Service.Preferences
 {
