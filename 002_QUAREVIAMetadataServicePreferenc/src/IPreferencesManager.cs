@@ -118,5 +118,14 @@ namespace QUAREVIA.Metadata.Service.PreferencesContract
     /// This value cannot be null.
     /// </param>
     void Write(IPreferencesContext source, TextWriter writer);
+
+    /// <summary>
+    /// Makes the manager keep its settings file, and look for its defaults file, in the
+    /// specified folder instead of the application data folders.
+    /// </summary>
+    /// <param name="configPath">
+    /// The folder. This value cannot be null or empty.
+    /// </param>
+    void SetLocalConfigPath(string configPath);
   }
 }

@@ -169,6 +169,12 @@ namespace QUAREVIA.Application.LANRIREN {
         void IExtAppController.Stop() {
             try {
                 Log.Debug("Stop");
+                // Exit runs on the UI thread, where closing the forms destroys their handles and
+                // so ends the application context, which tells the host OnExit.
+                if (SynchronizeInvoke != null && SynchronizeInvoke.InvokeRequired) {
+                    SynchronizeInvoke.Invoke(new MethodInvoker(() => ((IExtAppController)this).Stop()), null);
+                    return;
+                }
                 SoapLoginModule.GetInstance().Logout();
                 CancelEventArgs cancelArgs = new CancelEventArgs();
                 System.Windows.Forms.Application.Exit(cancelArgs);

@@ -11,5 +11,15 @@ namespace QUAREVIA.Application.LANRIREN {
         public IcCommandInvoker(IIMControllerCallback host) {
             _host = host;
         }
+
+        public void OnLogin(bool success) {
+            if (_host != null)
+                _host.OnLogin(success);
+        }
+
+        public void OnExit() {
+            if (_host != null)
+                _host.OnExit();
+        }
     }
 }

@@ -25,6 +25,7 @@ using QUAREVIA.Framework.Service.ApplicationControllerContract;
 using QUAREVIA.IM.UI.Widgets;
 using QUAREVIA.Metadata.Service.Login;
 using QUAREVIA.Metadata.Service.LoginContract;
+using QUAREVIA.Metadata.Service.PreferencesContract;
 using QUAREVIA.Framework.UI.Controls;
 using QUAREVIA.Framework.UI.Controls.WindowFrame;
 using QUAREVIA.Framework.UI.Branding;

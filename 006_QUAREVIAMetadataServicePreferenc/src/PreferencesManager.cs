@@ -216,6 +216,17 @@ namespace QUAREVIA.Metadata.Service.Preferences
             _provider.Write(source, writer);
         }
 
+        public void SetLocalConfigPath(string configPath)
+        {
+            QUAREVIAUtils.VerifyArgumentNotNullOrEmpty(configPath, "configPath");
+            var local = new PreferencesManager(Path.Combine(configPath, getPreferencesFileName(".settings")),
+                                               Path.Combine(configPath, getPreferencesFileName(".defaultsettings")));
+            _provider = local._provider;
+            _preferencesTree = local._preferencesTree;
+            _preferencesFilePath = local._preferencesFilePath;
+            _defaultPreferencesFilePath = local._defaultPreferencesFilePath;
+        }
+
         #endregion
 
         #region IRunnableComponent
@@ -236,10 +247,10 @@ namespace QUAREVIA.Metadata.Service.Preferences
 
         #region Private fields
 
-        private readonly IPreferencesProvider _provider;
-        private readonly PreferencesTree _preferencesTree;
-        private readonly string _preferencesFilePath;
-        private readonly string _defaultPreferencesFilePath;
+        private IPreferencesProvider _provider;
+        private PreferencesTree _preferencesTree;
+        private string _preferencesFilePath;
+        private string _defaultPreferencesFilePath;
 
         #endregion
 
