@@ -91,7 +91,7 @@ namespace AO_TWAP
 				return;
 			}
 
-			if (m_AOParameters.ExecutionInstructions != eOrderExecutionInstruction.eiNone)
+			if (m_AOParameters.ExecutionInstructions != eOrderExecutionInstruction.oeiUndefined)
 			{
 				System.Console.WriteLine("Error: Invalid order type. Smart orders are not supported");
 				return;

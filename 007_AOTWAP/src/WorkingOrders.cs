@@ -122,13 +122,13 @@ namespace AO_TWAP
 		{
 			bool result = false;
 			eOrderSideFilter eOrderSideFilter = order_side_filter;
-			if (eOrderSideFilter != eOrderSideFilter.eOrderSideFilterBuyAndSell)
+			if (eOrderSideFilter != eOrderSideFilter.osftAll)
 			{
-				if (eOrderSideFilter != eOrderSideFilter.eOrderSideFilterBuy)
+				if (eOrderSideFilter != eOrderSideFilter.osftBuy)
 				{
-					if (eOrderSideFilter == eOrderSideFilter.eOrderSideFilterSell)
+					if (eOrderSideFilter == eOrderSideFilter.osftSell)
 					{
-						bool flag = order_side == eOrderSide.eSell;
+						bool flag = order_side == eOrderSide.osdSell;
 						if (flag)
 						{
 							result = true;
@@ -137,7 +137,7 @@ namespace AO_TWAP
 				}
 				else
 				{
-					bool flag2 = order_side == eOrderSide.eBuy;
+					bool flag2 = order_side == eOrderSide.osdBuy;
 					if (flag2)
 					{
 						result = true;

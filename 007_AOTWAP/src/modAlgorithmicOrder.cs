@@ -34,8 +34,8 @@ namespace AO_TWAP
 		[DllImport("Kernel32", EntryPoint = "SetConsoleCtrlHandler")]
 		private static extern bool SetConsoleCtrlHandler(HandlerRoutine Handler, bool Add);
 		
-		private static CQGCEL _CEL;
-		public static CQGCEL CEL
+		private static QUAREVIACEL _CEL;
+		public static QUAREVIACEL CEL
 		{
 			get
 			{
@@ -168,9 +168,9 @@ namespace AO_TWAP
 			
 			// Assigning through the property attaches all handlers before Startup, so CELStarted
 			// and the events after it are not missed.
-			CEL = new CQGCELClass();
+			CEL = new QUAREVIACELClass();
 			
-			CEL.APIConfiguration.ReadyStatusCheck = eReadyStatusCheck.rscNone;
+			CEL.APIConfiguration.ReadyStatusCheck = eReadyStatusCheck.rscOff;
 			// With this off, a collection lookup of an unknown key is expected to give null
 			// instead of throwing. PlaceOrder in WorkingOrder checks its account lookup for null
 			// on that basis.

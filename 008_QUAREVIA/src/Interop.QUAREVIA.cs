@@ -124,7 +124,7 @@ namespace QUAREVIA
         [MethodImpl(MethodImplOptions.InternalCall)]
         [SpecialName]
         [DispId(1)]
-        QUAREVIA.CQGTFlowBars get_ItemById([In] [MarshalAs(UnmanagedType.BStr)] string id_);
+        QUAREVIA.QUAREVIATFlowBars get_ItemById([In] [MarshalAs(UnmanagedType.BStr)] string id_);
     }
     /// <summary>
     /// Tick collection that supports enumeration and tags and also maps dates to positions in the
