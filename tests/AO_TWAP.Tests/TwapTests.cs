@@ -22,13 +22,29 @@ namespace AO_TWAP.Tests
 	public class TwapTests : IDisposable
 	{
 		private readonly StringWriter _output = new StringWriter();
+		private readonly TextWriter _synchronizedOutput;
 		private readonly TextWriter _console = Console.Out;
-		private readonly QUAREVIACELClass _cel;
+		private QUAREVIACELClass _cel;
 		private readonly WorkingOrders _orders = new WorkingOrders();
 
 		public TwapTests()
 		{
-			Console.SetOut(TextWriter.Synchronized(_output));
+			_synchronizedOutput = TextWriter.Synchronized(_output);
+			Console.SetOut(_synchronizedOutput);
+			try
+			{
+				start();
+			}
+			catch
+			{
+				// xunit does not dispose a test whose constructor fails.
+				Console.SetOut(_console);
+				throw;
+			}
+		}
+
+		private void start()
+		{
 			// As Main does before the API starts.
 			typeof(modAlgorithmicOrder).GetField("m_WorkingOrders", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, _orders);
 			typeof(modAlgorithmicOrder).GetField("m_IsAlgorithmicOrderRegistered", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
@@ -58,7 +74,14 @@ namespace AO_TWAP.Tests
 
 		private string output
 		{
-			get { return _output.ToString(); }
+			get
+			{
+				// The synchronized writer's writes lock the writer itself.
+				lock (_synchronizedOutput)
+				{
+					return _output.ToString();
+				}
+			}
 		}
 
 		private static void waitFor(Func<bool> condition, int milliseconds = 5000)

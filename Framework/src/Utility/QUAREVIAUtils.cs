@@ -25,7 +25,22 @@ namespace QUAREVIA.Framework.Core.Utility
             }
         }
 
-        public static void VerifyArgument(bool condition, string message)
+        public static T EnsureArgumentNotNull<T>(this T value, string argumentName) where T : class
+        {
+            VerifyArgumentNotNull(value, argumentName);
+            return value;
+        }
+
+        /// <summary>
+        /// Throws an InvalidOperationException with the message when the value is null.
+        /// </summary>
+        public static T EnsureValueNotNull<T>(this T value, string message) where T : class
+        {
+            Verify(value != null, message);
+            return value;
+        }
+
+        public static void VerifyArgument(this bool condition, string message)
         {
             if (!condition)
             {
@@ -33,7 +48,7 @@ namespace QUAREVIA.Framework.Core.Utility
             }
         }
 
-        public static void Verify(bool condition, string message)
+        public static void Verify(this bool condition, string message)
         {
             if (!condition)
             {
