@@ -154,13 +154,16 @@ namespace QUAREVIA
 		}
 	}
 
-	public class QUAREVIAIntegerCollection : IEnumerable
+	/// <summary>
+	/// The filters that a cancel-all carries: account ids or instrument names.
+	/// </summary>
+	public class QUAREVIACollection<T> : IEnumerable
 	{
-		private readonly List<int> _items;
+		private readonly List<T> _items;
 
-		public QUAREVIAIntegerCollection(IEnumerable<int> items)
+		public QUAREVIACollection(IEnumerable<T> items)
 		{
-			_items = new List<int>(items);
+			_items = new List<T>(items);
 		}
 
 		public int Count
@@ -174,23 +177,17 @@ namespace QUAREVIA
 		}
 	}
 
-	public class QUAREVIAStringCollection : IEnumerable
+	public class QUAREVIAIntegerCollection : QUAREVIACollection<int>
 	{
-		private readonly List<string> _items;
-
-		public QUAREVIAStringCollection(IEnumerable<string> items)
+		public QUAREVIAIntegerCollection(IEnumerable<int> items) : base(items)
 		{
-			_items = new List<string>(items);
 		}
+	}
 
-		public int Count
+	public class QUAREVIAStringCollection : QUAREVIACollection<string>
+	{
+		public QUAREVIAStringCollection(IEnumerable<string> items) : base(items)
 		{
-			get { return _items.Count; }
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _items.GetEnumerator();
 		}
 	}
 

@@ -25,6 +25,8 @@ namespace AO_TWAP.Tests
 		private readonly TextWriter _synchronizedOutput;
 		private readonly TextWriter _console = Console.Out;
 		private QUAREVIACELClass _cel;
+		private Thread _loop;
+		private Form _loopForm;
 		private readonly WorkingOrders _orders = new WorkingOrders();
 
 		public TwapTests()
@@ -49,14 +51,18 @@ namespace AO_TWAP.Tests
 			typeof(modAlgorithmicOrder).GetField("m_WorkingOrders", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, _orders);
 			typeof(modAlgorithmicOrder).GetField("m_IsAlgorithmicOrderRegistered", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 			var started = new ManualResetEvent(false);
-			var loop = new Thread(() =>
+			_loop = new Thread(() =>
 			{
 				typeof(modAlgorithmicOrder).GetMethod("InitializeCQGCEL", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+				// Under Mono a loop on a thread other than the first ends only by closing its
+				// main form.
+				_loopForm = new Form();
+				IntPtr handle = _loopForm.Handle;
 				started.Set();
-				Application.Run();
+				Application.Run(new ApplicationContext(_loopForm));
 			});
-			loop.IsBackground = true;
-			loop.Start();
+			_loop.IsBackground = true;
+			_loop.Start();
 			started.WaitOne();
 			_cel = (QUAREVIACELClass)modAlgorithmicOrder.CEL;
 			waitFor(() => output.Contains("Now you can place algorithmic orders..."));
@@ -69,7 +75,9 @@ namespace AO_TWAP.Tests
 		{
 			_cel.Execute("cancelall");
 			waitFor(() => true);
+			_loopForm.Invoke(new MethodInvoker(Application.Exit));
 			Console.SetOut(_console);
+			Assert.True(_loop.Join(5000));
 		}
 
 		private string output

@@ -37,14 +37,13 @@ namespace LANRIREN.Tests {
     internal sealed class UiThread : IDisposable {
         private readonly Thread _thread;
         private readonly ManualResetEvent _ready = new ManualResetEvent(false);
-        private ApplicationContext _context;
 
         public UiThread(Func<ApplicationContext> context) {
             _thread = new Thread(() => {
                 IMWindowManager.CreateSyncInvoke();
-                _context = context();
+                ApplicationContext applicationContext = context();
                 _ready.Set();
-                System.Windows.Forms.Application.Run(_context);
+                System.Windows.Forms.Application.Run(applicationContext);
             });
             _thread.SetApartmentState(ApartmentState.STA);
             _thread.IsBackground = true;
@@ -56,9 +55,15 @@ namespace LANRIREN.Tests {
             return _thread.Join(milliseconds);
         }
 
+        /// <summary>
+        /// Exit closes the thread's windows, the context's main form among them, which ends its
+        /// loop; the next test's UI thread starts
+        /// only after this one has ended, since Mono's Windows Forms shares one X connection.
+        /// </summary>
         public void Dispose() {
             if (_thread.IsAlive)
-                IMWindowManager.SyncInvoke.Invoke(new MethodInvoker(_context.ExitThread), null);
+                IMWindowManager.SyncInvoke.Invoke(new MethodInvoker(() => System.Windows.Forms.Application.Exit()), null);
+            Assert.True(_thread.Join(10000));
         }
     }
 

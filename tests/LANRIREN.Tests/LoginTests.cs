@@ -17,7 +17,7 @@ using IMConstants = QUAREVIA.IM.Service.ControllerContract.Constants;
 
 namespace LANRIREN.Tests {
     public class LoginTests : IDisposable {
-        private readonly UiThread _ui = new UiThread(() => new ApplicationContext());
+        private readonly UiThread _ui = new UiThread(() => new ApplicationContext(new Form()));
         private readonly HostCallback _host = new HostCallback();
         private readonly IExtAppController _controller = new IMControllerImpl();
         private readonly ConnectionSettings _settings;

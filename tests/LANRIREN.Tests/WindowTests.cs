@@ -15,7 +15,7 @@ using Xunit;
 
 namespace LANRIREN.Tests {
     public class WindowTests : IDisposable {
-        private readonly UiThread _ui = new UiThread(() => new ApplicationContext());
+        private readonly UiThread _ui = new UiThread(() => new ApplicationContext(new Form()));
         private readonly HostCallback _host = new HostCallback();
         private readonly IMControllerImpl _controller = new IMControllerImpl();
         private readonly ChatServer _server;
