@@ -35,9 +35,6 @@ namespace QUAREVIA.IM.UI.Widgets {
             showState();
         }
 
-        public string State {
-            get { return _state.Text; }
-        }
 
         private void showState() {
             User user = IMWindowManager.IsInitialized ? IMWindowManager.Instance.CurrentUser : null;
