@@ -42,7 +42,6 @@ namespace QUAREVIA.IM.UI.Widgets {
 
         public string Contact { get; private set; }
 
-
         public bool Send(string text) {
             return deliver("me: " + text, "Send", "Text", text);
         }

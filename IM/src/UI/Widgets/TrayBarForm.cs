@@ -35,7 +35,6 @@ namespace QUAREVIA.IM.UI.Widgets {
             showState();
         }
 
-
         private void showState() {
             User user = IMWindowManager.IsInitialized ? IMWindowManager.Instance.CurrentUser : null;
             _state.Text = user == null ? "Chat: signed out" : "Chat: signed in as " + user.Name;
