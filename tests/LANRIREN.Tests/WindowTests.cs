@@ -18,14 +18,14 @@ namespace LANRIREN.Tests {
         private readonly UiThread _ui = new UiThread(() => new ApplicationContext(new Form()));
         private readonly HostCallback _host = new HostCallback();
         private readonly IMControllerImpl _controller = new IMControllerImpl();
+        private readonly ConnectionSettings _settings;
         private readonly ChatServer _server;
 
         public WindowTests() {
-            ConnectionSettings settings;
-            _server = ChatServers.Start(out settings);
+            _server = ChatServers.Start(out _settings);
             IExtAppController app = _controller;
             app.Start(_host);
-            app.Login(settings, ChatServers.Trader("secret"));
+            app.Login(_settings, ChatServers.Trader("secret"));
             Assert.True(_host.LoginReported.WaitOne(10000));
         }
 
@@ -40,12 +40,17 @@ namespace LANRIREN.Tests {
         }
 
         [Fact]
-        public void TheBuddyListSelectsAContactThatPushedMessagesGoTo() {
-            ((IExtAppController)_controller).Show();
-            Assert.Equal("alice", IMWindowManager.Instance.SelectedUser);
+        public void TheOpenBuddyListFollowsTheLoginAndSelectsAContactThatPushedMessagesGoTo() {
+            IExtAppController app = _controller;
+            app.Logout();
+            app.Show();
+            Assert.Null(IMWindowManager.Instance.SelectedUser);
+            app.Login(_settings, ChatServers.Trader("secret"));
+            Assert.True(_host.LoginReported.WaitOne(10000));
 
             im.PushMessageToConversation("hello");
 
+            Assert.Equal("alice", IMWindowManager.Instance.SelectedUser);
             Assert.Equal(new[] { "42 -> alice: hello" }, _server.Delivered);
         }
 

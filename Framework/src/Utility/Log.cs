@@ -1,7 +1,7 @@
 /*
  * The application log on log4net. Configure loads a log4net XML configuration and hands the log
  * folder to it as the LogPath property, which the configuration's file appender names its file
- * under. Messages take string.Format arguments.
+ * under; with no log folder, that is the working folder. Messages take string.Format arguments.
  */
 using System;
 using System.IO;
@@ -16,7 +16,7 @@ namespace QUAREVIA.Framework.Core.Utility
 
         public static void Configure(string configFilePath, string logPath)
         {
-            GlobalContext.Properties["LogPath"] = logPath;
+            GlobalContext.Properties["LogPath"] = logPath.Length == 0 ? Directory.GetCurrentDirectory() : logPath;
             XmlConfigurator.Configure(new FileInfo(configFilePath));
         }
 

@@ -60,10 +60,18 @@ namespace QUAREVIA.IM.UI.Widgets {
         public User CurrentUser {
             get {
                 SoapLoginModule module = SoapLoginModule.GetInstance();
+                User user = _currentUser;
                 if (!module.LoggedIn)
-                    _currentUser = null;
-                else if (_currentUser == null || _currentUser.Name != module.UserName)
-                    _currentUser = new User(module.UserName, module.Buddies);
+                    user = null;
+                // Each login brings a new list of contacts, and with it a new user.
+                else if (user == null || !ReferenceEquals(user.Buddies, module.Buddies))
+                    user = new User(module.UserName, module.Buddies);
+                if (user != _currentUser) {
+                    _currentUser = user;
+                    // The controller asks once a login completes and the tray bar every half
+                    // second, so an open buddy list follows each login, logout and redirect.
+                    _syncInvoke.BeginInvoke(new MethodInvoker(refreshBuddyList));
+                }
                 return _currentUser;
             }
         }
@@ -74,6 +82,10 @@ namespace QUAREVIA.IM.UI.Widgets {
 
         public void SetUserRole(UserRole role) {
             Role = role;
+            refreshBuddyList();
+        }
+
+        private void refreshBuddyList() {
             if (_buddyList != null && !_buddyList.IsDisposed)
                 _buddyList.RefreshList();
         }
