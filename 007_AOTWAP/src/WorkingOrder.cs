@@ -40,7 +40,8 @@ namespace AO_TWAP
 		public void StopTimer()
 		{
 			m_RemainingSize = 0;
-			m_Timer.Stop();
+			// A finished order has dropped its timer already.
+			m_Timer?.Stop();
 			m_Timer = null;
 			m_IsFinal = true;
 		}

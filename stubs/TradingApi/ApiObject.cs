@@ -70,7 +70,8 @@ namespace QUAREVIA
 		private Control _loop;
 
 		/// <summary>
-		/// Every order placed, in the order they were placed.
+		/// Every order placed, in the order they were placed; it is written, and is to be read,
+		/// under its own lock.
 		/// </summary>
 		public readonly List<QUAREVIAOrder> PlacedOrders = new List<QUAREVIAOrder>();
 
@@ -199,7 +200,7 @@ namespace QUAREVIA
 
 		internal void Placed(QUAREVIAOrder order)
 		{
-			lock (_sync)
+			lock (PlacedOrders)
 			{
 				PlacedOrders.Add(order);
 			}

@@ -192,17 +192,19 @@ namespace AO_TWAP.Tests
 		public void CancelAllStopsTheOrdersThatMatchItsFilters()
 		{
 			_cel.Execute("quote NQ 20 21 1");
-			string[] orders = { "EP buy market 50 1001", "EP sell market 50 1001", "EP buy market 50 1002", "NQ buy market 50 1001" };
+			// The last order finishes with its first chunk and stays among the working orders,
+			// where cancel all meets it before the fourth.
+			string[] orders = { "EP sell market 50 1001", "EP buy market 50 1002", "NQ buy market 50 1001", "EP buy market 50 1001", "EP buy market 1 1001" };
 			foreach (string order in orders)
 			{
 				_cel.Execute("place " + order + " ChunkSize=1 TimeInterval=1");
 			}
-			waitFor(() => placed().Length == 4);
+			waitFor(() => placed().Length == 5);
 
 			_cel.Execute("cancelall side=buy accounts=1001 instruments=EP,nq");
-			waitFor(() => placed().Length >= 7);
+			waitFor(() => placed().Length >= 8);
 
-			Assert.Equal(new[] { "TWAP00020002", "TWAP00030002", "TWAP00040002" }, placed().Skip(4).Select(o => o.Substring(0, 12)).OrderBy(id => id).ToArray());
+			Assert.Equal(new[] { "TWAP00010002", "TWAP00020002", "TWAP00030002" }, placed().Skip(5).Select(o => o.Substring(0, 12)).OrderBy(id => id).ToArray());
 		}
 
 		[Fact]
