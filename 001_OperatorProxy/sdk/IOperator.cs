@@ -11,8 +11,9 @@ namespace QUAREVIA.Operators
 	public interface IOperator
 	{
 		/// <summary>
-		/// Takes the indicator's parameters by name and the chart's rebuilder, and returns how many
-		/// past values of each input Calculate needs.
+		/// Takes the indicator's parameters by name and the chart's rebuilder, and returns the size
+		/// of the window of each input that Calculate gets: that many values, the current bar's
+		/// included (0 hands it empty lists).
 		/// </summary>
 		int Initialize( Dictionary< string, string > i_parameters, IBarsRebuilder i_barsRebuilder );
 

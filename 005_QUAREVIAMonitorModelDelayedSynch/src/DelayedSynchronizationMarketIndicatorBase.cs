@@ -109,6 +109,7 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngine
         {
             if (_isAttached && isSynchronized() && !_isInProgressState)
             {
+                subscribeEvent();
                 subscribeIndicator();
             }
             _isSubscribed = true;
@@ -118,6 +119,7 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngine
         {
             if (_isAttached && isSynchronized() && !_isInProgressState)
             {
+                unsubscribeEvent();
                 unsubscribeIndicator();
             }
             _isSubscribed = false;

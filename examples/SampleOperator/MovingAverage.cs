@@ -36,7 +36,8 @@ namespace SampleOperator
 			IList< double > window = i_inputs[ 0 ];
 			if( window.Any( double.IsNaN ) )
 			{
-				io_outputs[ 0 ] = double.NaN;
+				for( int i = 0; i < io_outputs.Length; i++ )
+					io_outputs[ i ] = double.NaN;
 				_rebuilder.RebuildAll();
 				return;
 			}

@@ -104,7 +104,7 @@ namespace DelayedSynchronization.Tests
         }
 
         [Fact]
-        public void ASubscriptionAndValueChangesAreForwarded()
+        public void SubscriptionsBeforeAndAfterTheSwitchAndValueChangesAreForwarded()
         {
             int changes = 0;
             output().ValueChanged += (sender, e) => changes++;
@@ -119,6 +119,13 @@ namespace DelayedSynchronization.Tests
             Assert.Equal(2, changes);
             output().UnsubscribeFromValue();
             Assert.Equal(0, synchronizedOutput.Subscribers);
+            synchronizedOutput.Publish(new FormattedExpressionData(6, "6"));
+            Assert.Equal(2, changes);
+
+            output().SubscribeForValue();
+            synchronizedOutput.Publish(new FormattedExpressionData(7, "7"));
+            Assert.Equal(1, synchronizedOutput.Subscribers);
+            Assert.Equal(3, changes);
         }
 
         [Fact]
