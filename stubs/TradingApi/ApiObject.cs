@@ -363,8 +363,10 @@ namespace QUAREVIA
 
 		private void readInput()
 		{
+			// Not Console.In: at a terminal that starts Mono's console driver, whose SIGINT handler would take Ctrl+C from ConsoleCtrl
+			var input = new System.IO.StreamReader(Console.OpenStandardInput());
 			string line;
-			while ((line = Console.In.ReadLine()) != null)
+			while ((line = input.ReadLine()) != null)
 			{
 				Execute(line);
 			}
