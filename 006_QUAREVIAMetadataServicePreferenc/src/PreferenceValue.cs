@@ -57,7 +57,7 @@ namespace QUAREVIA.Metadata.Service.Preferences
 			}
 			set
 			{
-				if ((value != null) && !ValueType.IsInstanceOfType(value) && !IsEmpty)
+				if ((value != null) && !ValueType.IsInstanceOfType(value))
 				{
 					throw new System.ArgumentException("The value should have Type specified by ValueType property");
 				}

@@ -30,11 +30,11 @@ namespace QUAREVIA.Metadata.Service.Preferences
         {
             Type interfaceType = typeof(T);
             Type implementationType;
-            // A cache hit skips the lock; on a miss the type is generated and stored under the
-            // lock.
-            if (!_implementationTypes.TryGetValue(interfaceType, out implementationType))
+            // The cache is read and, on a miss, the type is generated and stored under one lock,
+            // so each interface gets one type.
+            lock (_implementationTypes)
             {
-                lock (_implementationTypes)
+                if (!_implementationTypes.TryGetValue(interfaceType, out implementationType))
                 {
                     implementationType = generateInterfaceImplementation(interfaceType);
                     _implementationTypes[interfaceType] = implementationType;
@@ -467,8 +467,8 @@ namespace QUAREVIA.Metadata.Service.Preferences
         /// </summary>
         private static int _generationIndex = 0;
         /// <summary>
-        /// Maps each interface to its generated type; CreatePreferences reads it without the lock
-        /// and writes to it under the lock.
+        /// Maps each interface to its generated type; CreatePreferences reads and writes it under
+        /// the lock.
         /// </summary>
         private static readonly Dictionary<Type, Type> _implementationTypes = new Dictionary<Type, Type>();
 

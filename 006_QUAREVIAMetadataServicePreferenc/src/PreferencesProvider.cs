@@ -106,7 +106,7 @@ namespace QUAREVIA.Metadata.Service.Preferences
 				document.AppendChild(document.CreateNode(XmlNodeType.Element, ROOT_NODE, String.Empty));
 				return;
 			}
-			if (document.DocumentElement.Name != ROOT_NODE && document.DocumentElement.NamespaceURI != String.Empty)
+			if (document.DocumentElement.Name != ROOT_NODE || document.DocumentElement.NamespaceURI != String.Empty)
 				throw new InvalidDataException("The xml document have an invalid format");			
 		}
 		/// <summary>
@@ -201,7 +201,7 @@ namespace QUAREVIA.Metadata.Service.Preferences
 		private string xpathFromNode(XmlNode node)
 		{
 			return String.Format("{0}:{1}[{2}]", CONTEXT_PREFIX, node.Name,
-								 formatKindExpr(getAttributeValue(node, KIND_ATTRIBUTE)));
+								 formatKindExpr(XmlConvert.DecodeName(getAttributeValue(node, KIND_ATTRIBUTE))));
 		}
 
 		private string getAttributeValue(XmlNode node, string name)
@@ -226,7 +226,7 @@ namespace QUAREVIA.Metadata.Service.Preferences
 				{
 					currentNode = _document.CreateElement(XmlConvert.EncodeLocalName(node.SerializationId), CONTEXT_NS);
 					var kind = XmlConvert.EncodeLocalName(node.Kind);
-					if (kind != String.Empty)
+					if (!String.IsNullOrEmpty(kind))
 					{
 						currentNode.Attributes.Append(_document.CreateAttribute(KIND_ATTRIBUTE)).Value = kind;
 					}
@@ -532,7 +532,7 @@ namespace QUAREVIA.Metadata.Service.Preferences
 			{
 				var target = findDestinationNode(node, source, destination);
 
-				var kind = getAttributeValue(node, KIND_ATTRIBUTE);
+				var kind = XmlConvert.DecodeName(getAttributeValue(node, KIND_ATTRIBUTE));
 
 				foreach (var property in copyProperties(node))
 				{

@@ -416,7 +416,7 @@ namespace QUAREVIA.Metadata.Service.Preferences
             private void processValueChanged(Type descriptorType, string kind, bool updateTheSameKindShelf)
             {
                 NodeShelf shelf;
-                if (updateTheSameKindShelf && _kindShelves.TryGetValue(kind, out shelf))
+                if (updateTheSameKindShelf && _kindShelves.TryGetValue(kind ?? string.Empty, out shelf))
                 {
                     shelf.UpdateValue(descriptorType);
                 }

@@ -3,8 +3,11 @@ using System.Configuration;
 namespace QUAREVIA.Metadata.Service.Preferences
 {
 	using System;
+	using System.Collections.Generic;
 	using System.ComponentModel;
 	using System.IO;
+	using System.Reflection;
+	using System.Runtime.Serialization;
 	using System.Runtime.Serialization.Formatters.Binary;
 	using System.Text;
 	using System.Xml;
@@ -70,6 +73,7 @@ namespace QUAREVIA.Metadata.Service.Preferences
                     using (var stream = new MemoryStream(binaryDataFragment))
 					{
 						var formatter = new BinaryFormatter();
+						formatter.Binder = new PreferenceTypeBinder(preference.ValueType);
 						return formatter.Deserialize(stream);
 					}
 				case SettingsSerializeAs.String:
@@ -90,6 +94,43 @@ namespace QUAREVIA.Metadata.Service.Preferences
 					}
 				default:
 					throw new NotSupportedException(string.Format("Serialization scheme {0} is not supported", preference.SerializeAs));
+			}
+		}
+
+		/// <summary>
+		/// Lets a stored binary value bring back only the preference's type and the types that its
+		/// fields declare, so the stored data cannot name any other type.
+		/// </summary>
+		private sealed class PreferenceTypeBinder : SerializationBinder
+		{
+			private readonly HashSet<Type> _types = new HashSet<Type>();
+
+			public PreferenceTypeBinder(Type valueType)
+			{
+				addType(valueType);
+			}
+
+			private void addType(Type type)
+			{
+				if (type == null || !_types.Add(type))
+					return;
+				addType(type.GetElementType());
+				foreach (var argument in type.GetGenericArguments())
+					addType(argument);
+				for (var declaringType = type; declaringType != null; declaringType = declaringType.BaseType)
+					foreach (var field in declaringType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						addType(field.FieldType);
+			}
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				var assemblySimpleName = new AssemblyName(assemblyName).Name;
+				foreach (var type in _types)
+				{
+					if (type.FullName == typeName && type.Assembly.GetName().Name == assemblySimpleName)
+						return type;
+				}
+				throw new SerializationException(string.Format("Type {0} is not part of a stored value of this preference", typeName));
 			}
 		}
 	}

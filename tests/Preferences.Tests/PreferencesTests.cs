@@ -4,7 +4,10 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Configuration;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Threading;
 using QUAREVIA.Metadata.Service.Preferences;
 using QUAREVIA.Metadata.Service.PreferencesContract;
 using Xunit;
@@ -51,6 +54,64 @@ namespace Preferences.Tests
     {
         [Preference(typeof(Volume))]
         long Volume { get; set; }
+    }
+
+    [Serializable]
+    public class Shape
+    {
+        public string Name;
+        public List<int> Points = new List<int>();
+    }
+
+    [Serializable]
+    public class Stranger
+    {
+        public static int Restored;
+
+        [OnDeserialized]
+        private void restored(StreamingContext context)
+        {
+            Restored++;
+        }
+    }
+
+    [PreferenceNamespace("Test"), PreferenceValueType(typeof(Shape)), SettingsSerializeAs(SettingsSerializeAs.Binary)]
+    public class Outline : PreferencesPropertyDescriptor { }
+
+    public static class Foreign
+    {
+        // Stored under the same name as Outline, with a value of another type.
+        [PreferenceNamespace("Test"), PreferenceValueType(typeof(Stranger)), SettingsSerializeAs(SettingsSerializeAs.Binary)]
+        public class Outline : PreferencesPropertyDescriptor { }
+    }
+
+    public interface IShapePreferences : IPreferencesBase
+    {
+        [Preference(typeof(Outline))]
+        Shape Outline { get; set; }
+    }
+
+    public interface IForeignPreferences : IPreferencesBase
+    {
+        [Preference(typeof(Foreign.Outline))]
+        Stranger Outline { get; set; }
+    }
+
+    // A descriptor that takes a while to build, so that building an implementation takes a while.
+    [PreferenceNamespace("Test"), PreferenceValueType(typeof(int))]
+    public class Slow : PreferencesPropertyDescriptor
+    {
+        public Slow()
+        {
+            Thread.Sleep(200);
+        }
+    }
+
+    // Used by one test alone, so that its implementation is first built there.
+    public interface IFirstUsePreferences : IPreferencesBase
+    {
+        [Preference(typeof(Slow))]
+        int Slow { get; set; }
     }
 
     public class FileManager : PreferencesManager
@@ -162,6 +223,24 @@ namespace Preferences.Tests
         }
 
         [Fact]
+        public void ACopiedKindedContextKeepsTheValueItInheritedFromItsKind()
+        {
+            var manager = new FileManager(_path);
+            IPreferencesContext global = manager.GetGlobalContext("");
+            IPreferencesContext source = global.CreateChildContext("source", "");
+            IPreferencesContext copy = global.CreateChildContext("copy", "");
+            ITestPreferences leaf = create(manager, source.CreateChildContext("leaf", "two words"));
+            ITestPreferences kindGlobal = create(manager, manager.GetGlobalContext("two words"));
+            kindGlobal.Volume = 3;
+            Assert.Equal(3, leaf.Volume);
+
+            manager.Copy(source, copy);
+            kindGlobal.Volume = 4;
+
+            Assert.Equal(3, create(manager, copy.CreateChildContext("leaf", "two words")).Volume);
+        }
+
+        [Fact]
         public void AContextIsWrittenAndReadAsText()
         {
             var manager = new FileManager(_path);
@@ -195,6 +274,50 @@ namespace Preferences.Tests
 
             preview.Commit();
             Assert.Equal(11, main.Volume);
+        }
+
+        [Fact]
+        public void BinaryValuesAreReadBackAndOnlyAsTheirOwnType()
+        {
+            var manager = new FileManager(_path);
+            IPreferencesContext global = manager.GetGlobalContext("");
+            manager.CreatePreferences<IForeignPreferences>(global.CreateChildContext("foreign", "")).Outline = new Stranger();
+            manager.CreatePreferences<IShapePreferences>(global).Outline = new Shape { Name = "square", Points = { 1, 2 } };
+            manager.Save();
+
+            var reread = new FileManager(_path);
+            IPreferencesContext rereadGlobal = reread.GetGlobalContext("");
+            Shape shape = reread.CreatePreferences<IShapePreferences>(rereadGlobal).Outline;
+            Assert.Equal("square", shape.Name);
+            Assert.Equal(new[] { 1, 2 }, shape.Points);
+            Assert.Throws<SerializationException>(() => reread.CreatePreferences<IShapePreferences>(rereadGlobal.CreateChildContext("foreign", "")));
+            Assert.Equal(0, Stranger.Restored);
+        }
+
+        [Fact]
+        public void ManagersOnTwoThreadsShareOneImplementation()
+        {
+            var barrier = new Barrier(2);
+            var types = new Type[2];
+            var threads = new Thread[2];
+            for (int i = 0; i < 2; i++)
+            {
+                int index = i;
+                threads[i] = new Thread(() =>
+                {
+                    var manager = new FileManager(_path + index);
+                    barrier.SignalAndWait();
+                    types[index] = manager.CreatePreferences<IFirstUsePreferences>(manager.GetGlobalContext("")).GetType();
+                    File.Delete(_path + index);
+                });
+                threads[i].Start();
+            }
+            foreach (Thread thread in threads)
+            {
+                thread.Join();
+            }
+
+            Assert.Same(types[0], types[1]);
         }
 
         [Fact]
