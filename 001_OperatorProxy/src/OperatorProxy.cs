@@ -33,6 +33,7 @@ namespace OperatorProxy
 				_operator		= null;
 				_state			= null;
 				_updateSink		= null;
+				_fillInvalids	= false;
 			}
 
 			// The handler is attached only while the type is resolved. It answers with an assembly
@@ -235,8 +236,8 @@ namespace OperatorProxy
 
 		/// <summary>
 		/// A missing position or time becomes an all-zero time, and a missing or NaN value becomes
-		/// InvalidValue. Minutes since 1900 are truncated, and MsecInMinute takes the Millisecond
-		/// part of the bar time.
+		/// InvalidValue. Minutes since 1900 are truncated, and MsecInMinute takes the seconds and
+		/// milliseconds of the bar time within its minute.
 		/// </summary>
 		private static ChartPosition convertChartPosition( QUAREVIA.Operators.Primitives.ChartPosition i_pos )
 		{
@@ -251,7 +252,7 @@ namespace OperatorProxy
 						? 0
 						: (int)(i_pos.Time.BarTime - _year1900).TotalMinutes
 					,
-					MsecInMinute	= i_pos.Time.BarTime.Millisecond
+					MsecInMinute	= i_pos.Time.BarTime.Second * 1000 + i_pos.Time.BarTime.Millisecond
 					,
 					IndexInMinute	= i_pos.Time.BarIndex
 					,

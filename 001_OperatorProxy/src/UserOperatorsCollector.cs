@@ -33,19 +33,19 @@ namespace OperatorProxy
 
 			foreach( string fileName in Directory.EnumerateFiles( i_path, "*.dll", SearchOption.TopDirectoryOnly ) )
 			{
-				Assembly assembly;
+				Type[] exportedTypes;
 				try
 				{
-					assembly = Assembly.LoadFrom( fileName );
+					exportedTypes = Assembly.LoadFrom( fileName ).GetExportedTypes();
 				}
 				catch( Exception )
 				{
-					// A file that cannot be loaded as an assembly is skipped, and the scan goes on
-					// with the next one.
+					// A file that cannot be loaded as an assembly, or whose types cannot be listed,
+					// is skipped, and the scan goes on with the next one.
 					continue;
 				}
 
-				foreach( Type opType in assembly.GetExportedTypes() )
+				foreach( Type opType in exportedTypes )
 				{
 					if( opType.IsClass && typeof( IOperator ).IsAssignableFrom( opType ) )
 					{

@@ -8,6 +8,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using OperatorProxy;
 using QUAREVIA.Operators;
 using QUAREVIA.Operators.Primitives;
@@ -94,6 +96,13 @@ namespace OperatorProxy.Tests
 			string folder = Directory.CreateDirectory( Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() ) ).FullName;
 			File.Copy( typeof( SampleOperator.MovingAverage ).Assembly.Location, Path.Combine( folder, "SampleOperator.dll" ) );
 			File.WriteAllText( Path.Combine( folder, "notes.dll" ), "not an assembly" );
+			// A library whose class derives from one in a library that is not there.
+			AssemblyBuilder absent = AppDomain.CurrentDomain.DefineDynamicAssembly( new AssemblyName( "Absent" ), AssemblyBuilderAccess.Save, folder );
+			TypeBuilder baseType = absent.DefineDynamicModule( "Absent", "Absent.dll" ).DefineType( "Base", TypeAttributes.Public );
+			baseType.CreateType();
+			AssemblyBuilder orphan = AppDomain.CurrentDomain.DefineDynamicAssembly( new AssemblyName( "Orphan" ), AssemblyBuilderAccess.Save, folder );
+			orphan.DefineDynamicModule( "Orphan", "Orphan.dll" ).DefineType( "Derived", TypeAttributes.Public, baseType ).CreateType();
+			orphan.Save( "Orphan.dll" );
 			UserOperatorInfo[] found;
 
 			new UserOperatorsCollector().GetOperatorsInfo( folder, out found );
@@ -167,7 +176,7 @@ namespace OperatorProxy.Tests
 			Primitive symbol = primitives[ 0 ];
 			Assert.Equal( PrimitiveType.Symbol, symbol.Type );
 			Assert.Equal( 0x7F030201u, symbol.BackColor );
-			Assert.Equal( new[] { 2, 3, 250, -1 }, new[] { symbol.Pt1.Time.MinuteSince1900, symbol.Pt1.Time.IndexInMinute, symbol.Pt1.Time.MsecInMinute, symbol.Pt1.Time.BarOffset } );
+			Assert.Equal( new[] { 2, 3, 30250, -1 }, new[] { symbol.Pt1.Time.MinuteSince1900, symbol.Pt1.Time.IndexInMinute, symbol.Pt1.Time.MsecInMinute, symbol.Pt1.Time.BarOffset } );
 			Assert.True( symbol.LabelIsTooltip );
 			Primitive border = primitives[ 1 ];
 			Assert.Equal( PrimitiveType.Ellipse, border.Type );
