@@ -266,12 +266,12 @@ namespace QUAREVIA.Metadata.Service.PreferencesContract
         }
         else
         {
-          // Parses with the declared serialization mode if one is present, otherwise with String,
-          // whatever mode the constructor chose; for example, "5" on an int preference gives 5.
+          // Parses with the declared serialization mode if one is present, otherwise with the mode
+          // the constructor chose; for example, "5" on an int preference gives 5.
           _defaultValue = stringToValue(
             _type,
             (string)defaultValueAttr.Value,
-            (serializeAsAttribute == null) ? SettingsSerializeAs.String : serializeAsAttribute.SerializeAs);          
+            (serializeAsAttribute == null) ? _serializeAs : serializeAsAttribute.SerializeAs);          
         }
       }
       else

@@ -78,6 +78,9 @@ namespace Preferences.Tests
     [PreferenceNamespace("Test"), PreferenceValueType(typeof(Shape)), SettingsSerializeAs(SettingsSerializeAs.Binary)]
     public class Outline : PreferencesPropertyDescriptor { }
 
+    [PreferenceNamespace("Test"), PreferenceValueType(typeof(Shape)), DefaultValue("<Shape><Name>dot</Name></Shape>")]
+    public class Marker : PreferencesPropertyDescriptor { }
+
     public static class Foreign
     {
         // Stored under the same name as Outline, with a value of another type.
@@ -89,6 +92,9 @@ namespace Preferences.Tests
     {
         [Preference(typeof(Outline))]
         Shape Outline { get; set; }
+
+        [Preference(typeof(Marker))]
+        Shape Marker { get; set; }
     }
 
     public interface IForeignPreferences : IPreferencesBase
@@ -143,6 +149,7 @@ namespace Preferences.Tests
             Assert.Equal(7, preferences.Volume);
             Assert.Equal("none", preferences.Title);
             Assert.True(preferences.IsVolumeDefault);
+            Assert.Equal("dot", manager.CreatePreferences<IShapePreferences>(manager.GetGlobalContext("")).Marker.Name);
         }
 
         [Fact]
