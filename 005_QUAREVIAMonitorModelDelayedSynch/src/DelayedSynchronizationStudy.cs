@@ -284,7 +284,7 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngine
         {
             (Tag != null && Tag.Equals (subjacentStudy.Tag)).Verify ("Invalid tag.");
             (LabelNumber == subjacentStudy.LabelNumber).Verify ("Invalid label number.");
-            ((_underlyingStudy is null && subjacentStudy.UnderlyingStudy is null) || ((_underlyingStudy != null) && (subjacentStudy.UnderlyingStudy != null) && _underlyingStudy.Tag == subjacentStudy.UnderlyingStudy.Tag)).Verify ("Invalid underlying study.");
+            ((_underlyingStudy is null && subjacentStudy.UnderlyingStudy is null) || ((_underlyingStudy != null) && (subjacentStudy.UnderlyingStudy != null) && Equals (_underlyingStudy.Tag, subjacentStudy.UnderlyingStudy.Tag))).Verify ("Invalid underlying study.");
 
             setData (subjacentStudy, null);
             _studyCurves.SetSubjacentItems (subjacentStudy.Curves);

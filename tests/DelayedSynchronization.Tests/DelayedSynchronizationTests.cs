@@ -208,6 +208,26 @@ namespace DelayedSynchronization.Tests
             Assert.Equal(ValueRequestState.InProgress, output().ValueRequestState);
         }
 
+        private static MemoryStudyManager chartWithNumberTags()
+        {
+            // Each manager boxes its own tags, and the signal is listed before its underlying study.
+            var price = new MemoryStudy("Price", 0, 0, null, "Close:Close");
+            var average = new MemoryStudy("Moving average", 1, 1, price, "MA:MA");
+            return new MemoryStudyManager("EP", new MemoryChartSpecification("1 minute"), price, new MemoryStudy("Signal", 2, 2, average, "Signal:Signal"), average);
+        }
+
+        [Fact]
+        public void StudiesBindByEqualTagsThatAreOtherObjects()
+        {
+            MemoryStudyManager pending = chartWithNumberTags();
+            var manager = (IDelayedSynchronizationStudyManager)_factory.CreateStudyManager(pending, pending.ChartSpecification, "EP");
+            manager.SubjacentStudyManager = chartWithNumberTags();
+
+            manager.SwitchToSubjacentStudyManager();
+
+            Assert.Same(manager.GetStudyByTag(1), manager.GetStudyByTag(2).UnderlyingStudy);
+        }
+
         [Fact]
         public void ASynchronizedStudyMustAgreeInLabelNumberAndUnderlyingStudy()
         {
