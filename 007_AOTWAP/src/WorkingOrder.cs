@@ -80,6 +80,10 @@ namespace AO_TWAP
 
 		private void PlaceOrder()
 		{
+			// A timer tick already under way when the order ended places nothing.
+			if (m_IsFinal)
+				return;
+
 			// A chunk skipped here leaves m_RemainingSize and m_Count unchanged, so the next tick
 			// retries the same chunk; the other early returns below behave the same way.
 			if (modAlgorithmicOrder.CEL.Environment.GWConnectionStatus != eConnectionStatus.csConnectionUp)
@@ -207,8 +211,8 @@ namespace AO_TWAP
 			else
 			{
 				m_RemainingSize = 0;
-                // we already did the last order. Stop the timer
-				m_Timer.Stop();
+                // we already did the last order. Stop the timer, unless StopTimer has dropped it
+				m_Timer?.Stop();
 				m_Timer = null;
 				m_IsFinal = true;
 			}

@@ -64,8 +64,7 @@ namespace AO_TWAP
                     @object.ChunkSize = Convert.ToInt32(RuntimeHelpers.GetObjectValue(props[0].Value));
 					@object.TimeInterval = Convert.ToInt32(RuntimeHelpers.GetObjectValue(props[1].Value));
 					@object.Distance = Convert.ToInt32(RuntimeHelpers.GetObjectValue(props[2].Value));
-					// On a collision the count is not advanced, so the next call tries the same ID
-					// again.
+					// On a collision the count still advances, so the next call tries the next ID.
 					bool flag3 = !this.m_WorkingOrdersCollection.ContainsKey(num.ToString("0000"));
 					if (flag3)
 					{
@@ -77,6 +76,7 @@ namespace AO_TWAP
 					}
 					else
 					{
+						this.m_PlacedOrdersCount++;
 						Console.WriteLine("Error: Orders collection is full");
 					}
 				}

@@ -261,6 +261,13 @@ namespace AO_TWAP
 		/// </summary>
 		private static void CEL_AlgorithmicOrderRegistrationComplete(string guid_, QUAREVIAError quarevia_error)
 		{
+			// A refused registration leaves the type unregistered, so the next connection-up
+			// registers it again and exit does not unregister it.
+			if (quarevia_error != null)
+			{
+				System.Console.WriteLine("Failed");
+				return;
+			}
 			System.Console.WriteLine("OK");
 			m_IsAlgorithmicOrderRegistered = true;
 			System.Console.Write("Getting Accounts...");

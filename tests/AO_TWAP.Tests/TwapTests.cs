@@ -226,6 +226,22 @@ namespace AO_TWAP.Tests
 		}
 
 		[Fact]
+		public void ARefusedRegistrationIsMadeAgainOnTheNextConnection()
+		{
+			// As after a start whose registration the gateway refused.
+			typeof(modAlgorithmicOrder).GetField("m_IsAlgorithmicOrderRegistered", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+			MethodInfo registrationComplete = typeof(modAlgorithmicOrder).GetMethod("CEL_AlgorithmicOrderRegistrationComplete", BindingFlags.Static | BindingFlags.NonPublic);
+			_loopForm.Invoke(new MethodInvoker(() => registrationComplete.Invoke(null, new object[] { "{880F241A-8007-11DD-8436-865A56D89593}", new QUAREVIAError() })));
+			Func<int> registrations = () => output.Split('\n').Count(line => line.Contains("Registering TWAP algorithmic order...OK"));
+
+			_cel.Execute("gw up");
+			waitFor(() => registrations() == 2);
+
+			Assert.Contains("Failed", output);
+			Assert.Equal(2, registrations());
+		}
+
+		[Fact]
 		public void OrderIdsWrapAfter9999AndAnIdInUseIsNotTakenAgain()
 		{
 			FieldInfo count = typeof(WorkingOrders).GetField("m_PlacedOrdersCount", BindingFlags.Instance | BindingFlags.NonPublic);
