@@ -179,6 +179,7 @@ namespace QUAREVIA.Application.LANRIREN {
                 // Created here on the UI thread. The controller and showExceptionMsgAndExit later
                 // use IMWindowManager.SyncInvoke to marshal their calls onto this thread.
                 IMWindowManager.CreateSyncInvoke();
+                setDebugFlag();
 
                 // The three hooks cover the framework's exception processor, exceptions on the
                 // Windows Forms UI thread, and exceptions on any other thread; all three end in
