@@ -110,8 +110,8 @@ namespace OperatorProxy
 	    {
             get
 	        {
-                int value = index + _begin;
-                return _data[ value < _data.Length ? value : value - _data.Length ];
+                int position = index + _begin;
+                return _data[ position < _data.Length ? position : position - _data.Length ];
 	        }
 		    set => throw new NotSupportedException();
 		}

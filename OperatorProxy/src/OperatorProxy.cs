@@ -81,8 +81,7 @@ namespace OperatorProxy
 			foreach( OperatorParameter param in i_params )
 				paramList.Add( param.Name, param.Value );
 
-			IBarsRebuilder barsRebuilder = this as IBarsRebuilder;
-			int extraStepsCount = _operator.Initialize( paramList, barsRebuilder );
+			int extraStepsCount = _operator.Initialize( paramList, this );
 			_state = new OperatorState( i_inputsCount, extraStepsCount, _fillInvalids );
 			return extraStepsCount;
 		}
@@ -177,7 +176,7 @@ namespace OperatorProxy
 
 		#endregion
 
-		#region IOperatorBarsBuilder members
+		#region IBarsRebuilder members
 
 		/// <summary>
 		/// Both bounds are 0, the value RebuildRange sends for any bound that is open or outside
