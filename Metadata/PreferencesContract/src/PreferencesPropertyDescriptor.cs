@@ -104,11 +104,11 @@ namespace QUAREVIA.Metadata.Service.PreferencesContract
         // that can convert the type to and from string.
         // It is common for basic types like color.
 
-        TypeConverter typeConveter = TypeDescriptor.GetConverter(_type);
+        TypeConverter typeConverter = TypeDescriptor.GetConverter(_type);
 
-        if (typeConveter != null &&
-          typeConveter.CanConvertTo(typeof(string)) &&
-          typeConveter.CanConvertFrom(typeof(string)))
+        if (typeConverter != null &&
+          typeConverter.CanConvertTo(typeof(string)) &&
+          typeConverter.CanConvertFrom(typeof(string)))
         {
           _serializeAs = SettingsSerializeAs.String;
         }
