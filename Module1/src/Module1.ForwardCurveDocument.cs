@@ -1,3 +1,7 @@
+/*
+ * The forward-curve document and the start of its view: its launch info, titles, colors and
+ * update hints, with the string, container, smart-pointer and exception helpers they use.
+ */
 unsafe partial class Module1
 {
     /// <summary>

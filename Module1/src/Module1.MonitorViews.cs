@@ -1,3 +1,8 @@
+/*
+ * The ActiveX window hosts and the instrument and portfolio monitor documents and views: their
+ * readiness checks, clean-up, message maps and launch info, with the container, smart-pointer,
+ * exception and study-parameter helpers they use.
+ */
 internal partial class Module1 {
     /// <summary>
     /// Reports ready only when the window handle at offset 136 is nonzero and both gfu (given the
