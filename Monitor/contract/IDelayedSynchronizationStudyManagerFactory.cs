@@ -10,7 +10,7 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngineContract
 {
     public interface IDelayedSynchronizationStudyManagerFactory
     {
-        IStudyManager CreateStudyManager(IStudyManager subjacentStudyManager, IChartSpecification chartSpecification, string symbol);
+        IStudyManager CreateStudyManager(IStudyManager superjacentStudyManager, IChartSpecification chartSpecification, string symbol);
 
         void SerializeStudyManager(IBitWriter archive, IStudyManager studyManager, IArchiveSerializer<object> studyTagSerializer);
 

@@ -191,10 +191,10 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngine
 			(underlyingStudy is DelayedSynchronizationStudy).VerifyArgument ("Invalid underlying study.");
 			(!(cloningStudy is DelayedSynchronizationStudy)).VerifyArgument ("Can't create wrapper for wrapper.");
 
-			var unerlyingStudyWrapper = (DelayedSynchronizationStudy)underlyingStudy;
+			var underlyingStudyWrapper = (DelayedSynchronizationStudy)underlyingStudy;
 
 			var studyWrapper = new DelayedSynchronizationStudy (cloningStudy, _studyCurveObserverRegister);
-			studyWrapper.SetUnderlyingStudy (unerlyingStudyWrapper);
+			studyWrapper.SetUnderlyingStudy (underlyingStudyWrapper);
 
 			_studies.Add (studyWrapper);
 			return studyWrapper;
@@ -296,15 +296,15 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngine
 				_studies.Add (studyWrapper);
 			}
 
-			foreach (DelayedSynchronizationStudy studyWarapper in _studies)
+			foreach (DelayedSynchronizationStudy studyWrapper in _studies)
 			{
-				IStudy superjacentStudy = superjacentStudyManager.GetStudyByTag (studyWarapper.Tag);
+				IStudy superjacentStudy = superjacentStudyManager.GetStudyByTag (studyWrapper.Tag);
 				IStudy superjacentUnderlyingStudy = superjacentStudy.UnderlyingStudy;
 
 				if (superjacentUnderlyingStudy != null)
 				{
 					var underlyingStudyWrapper = (DelayedSynchronizationStudy)GetStudyByTag (superjacentUnderlyingStudy.Tag);
-					studyWarapper.SetUnderlyingStudy (underlyingStudyWrapper);
+					studyWrapper.SetUnderlyingStudy (underlyingStudyWrapper);
 				}
 			}
 		}

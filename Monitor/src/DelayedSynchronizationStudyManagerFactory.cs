@@ -34,15 +34,15 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngine
         /// <summary>
         /// Returns a study manager with the delayed synchronization behavior.
         /// </summary>
-        /// <param name="subjacentStudyManager">The subjacent manager of studies.</param>
+        /// <param name="superjacentStudyManager">The superjacent (pending) manager of studies.</param>
         /// <param name="chartSpecification">A reference to the new chart specification.</param>
         /// <param name="symbol">A reference to the new symbol.</param>
         /// <returns>A reference to the new study manager instance.</returns>
-        IStudyManager IDelayedSynchronizationStudyManagerFactory.CreateStudyManager (IStudyManager subjacentStudyManager, IChartSpecification chartSpecification, string symbol)
+        IStudyManager IDelayedSynchronizationStudyManagerFactory.CreateStudyManager (IStudyManager superjacentStudyManager, IChartSpecification chartSpecification, string symbol)
         {
             // The given manager becomes the wrapper's superjacent source: its studies are wrapped,
             // and the wrapper's subjacent manager stays null until it is assigned.
-            return new DelayedSynchronizationStudyManager (subjacentStudyManager, chartSpecification, symbol, _studyCurveObserverRegister);
+            return new DelayedSynchronizationStudyManager (superjacentStudyManager, chartSpecification, symbol, _studyCurveObserverRegister);
         }
 
         /// <summary>
