@@ -20,8 +20,7 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngine
 
             foreach(IItem superjacentItem in superjacentItems)
             {
-                IItem wrapper = CreateDelayedSynchronizationItem(superjacentItem);
-                Add(wrapper);
+                Add(CreateDelayedSynchronizationItem(superjacentItem));
             }
         }
 
@@ -44,8 +43,7 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngine
         {
             foreach(IItem item in Items)
             {
-                TItem delayedSynchronizationItem = (TItem)item;
-                delayedSynchronizationItem.SwitchToInProgressState();
+                ((TItem)item).SwitchToInProgressState();
             }
         }
 
@@ -53,8 +51,7 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngine
         {
             foreach(IItem item in Items)
             {
-                TItem delayedSynchronizationItem = (TItem)item;
-                delayedSynchronizationItem.SwitchToUnattachedState();
+                ((TItem)item).SwitchToUnattachedState();
             }
         }
 
@@ -62,8 +59,7 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngine
         {
             foreach (IItem item in Items)
             {
-                TItem delayedSynchronizationItem = (TItem)item;
-                delayedSynchronizationItem.SwitchToSubjacentObjectState();
+                ((TItem)item).SwitchToSubjacentObjectState();
             }
         }
 

@@ -34,8 +34,7 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngine
         {
             get
             {
-                I indicator = GetIndicator();
-                return indicator.TypeId;
+                return GetIndicator().TypeId;
             }
         }
 
@@ -43,8 +42,7 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngine
         {
             get
             {
-                I indicator = GetIndicator();
-                return indicator.Name;
+                return GetIndicator().Name;
             }
         }
 
@@ -52,8 +50,7 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngine
         {
             get
             {
-                I indicator = GetIndicator();
-                return indicator.Title;
+                return GetIndicator().Title;
             }
         }
 
@@ -61,8 +58,7 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngine
         {
             get
             {
-                I indicator = GetIndicator();
-                return indicator.Color;
+                return GetIndicator().Color;
             }
         }
 
@@ -130,8 +126,7 @@ namespace QUAREVIA.Monitor.Model.DelayedSynchronizationStudyEngine
         {
             get
             {
-                I indicator = GetIndicator();
-                return indicator.Name;
+                return GetIndicator().Name;
             }
         }
 
