@@ -181,8 +181,7 @@ namespace QUAREVIA.Metadata.Service.Preferences
             }
 
             // CreateType finalizes the builder; after this no members can be added.
-            Type dynamicType = implClass.CreateType();
-            return dynamicType;
+            return implClass.CreateType();
         }
 
         /// <summary>
@@ -273,7 +272,7 @@ namespace QUAREVIA.Metadata.Service.Preferences
             int i = 0;
             // Each entry takes the next slot in the order the dictionary values enumerate; e.g.
             // three properties fill slots 0, 1 and 2.
-            foreach (PreferencePropertyInfo descriptorType in propertiesInfos)
+            foreach (PreferencePropertyInfo propertyInfo in propertiesInfos)
             {
                 // base._descriptorValues[i] = new KeyValuePair<Type, PreferencesBase.PreferencePropertyInfo>(typeof(T),
                 //                                              new PreferencesBase.PreferencePropertyInfo(eventname, isReadonly));
@@ -282,19 +281,19 @@ namespace QUAREVIA.Metadata.Service.Preferences
                 // Ldelema yields the slot's address and Stobj below writes the new KeyValuePair
                 // struct into it, since value-type array elements are stored in place.
                 ctorIL.Emit(OpCodes.Ldelema, kvType);
-                ctorIL.Emit(OpCodes.Ldtoken, descriptorType.DescriptorType);
+                ctorIL.Emit(OpCodes.Ldtoken, propertyInfo.DescriptorType);
                 ctorIL.Emit(OpCodes.Call, getTypeMethod);
-                if (descriptorType.EventKeyInfo != null)
+                if (propertyInfo.EventKeyInfo != null)
                 {
                     // Loads the static key object set in the static constructor, which runs before
                     // any instance constructor.
-                    ctorIL.Emit(OpCodes.Ldsfld, descriptorType.EventKeyInfo);
+                    ctorIL.Emit(OpCodes.Ldsfld, propertyInfo.EventKeyInfo);
                 }
                 else
                 {
                     ctorIL.Emit(OpCodes.Ldnull);
                 }
-                if (descriptorType.IsReadonly)
+                if (propertyInfo.IsReadonly)
                 {
                     ctorIL.Emit(OpCodes.Ldc_I4_1);
                 }

@@ -31,7 +31,7 @@ namespace QUAREVIA.Metadata.Service.Preferences
         {
             // A new context object is built on every call; the kind goes on the context, not on
             // its path.
-            PreferencesContextPath globalContextPath = new PreferencesContextPath(_rootContext.Path, GLOBAL_SERIALIZATIOIN_ID);
+            PreferencesContextPath globalContextPath = new PreferencesContextPath(_rootContext.Path, GLOBAL_SERIALIZATION_ID);
             PreferencesContext globalContext = new PreferencesContext(globalContextPath, kind);
             return globalContext;
         }
@@ -85,7 +85,7 @@ namespace QUAREVIA.Metadata.Service.Preferences
         #region Private fields
 
         private const string ROOT_SERIALIZATION_ID = "RootContext";
-        private const string GLOBAL_SERIALIZATIOIN_ID = "GlobalContext";
+        private const string GLOBAL_SERIALIZATION_ID = "GlobalContext";
         private readonly PreferencesContext _rootContext;
 
         #endregion

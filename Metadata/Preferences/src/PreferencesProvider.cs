@@ -323,12 +323,12 @@ namespace QUAREVIA.Metadata.Service.Preferences
 		{
 			if (isDefault(node))
 			{
-				var overriden = findOverride(node, kind, source, dest, parent);
-				if (overriden != null)
+				var overridden = findOverride(node, kind, source, dest, parent);
+				if (overridden != null)
 				{
 					node.Attributes[IS_DEFAULT_ATTRIBUTE].Value = XmlConvert.ToString(false);
 
-					node.InnerXml = overriden.InnerXml;
+					node.InnerXml = overridden.InnerXml;
 				}
 			}
 			return node;
@@ -344,8 +344,8 @@ namespace QUAREVIA.Metadata.Service.Preferences
 			var match = findDirectOverride(node.Name, kind, source, parent);
 			if (match == null)
 			{
-				var orphant = findDirectOverride(node.Name, kind, dest, parent);
-				if (orphant != null)
+				var destinationOverride = findDirectOverride(node.Name, kind, dest, parent);
+				if (destinationOverride != null)
 				{
 					match = findDirectOverride(node.Name, kind, parent, _document.DocumentElement);
 				}
@@ -551,8 +551,7 @@ namespace QUAREVIA.Metadata.Service.Preferences
 
 			foreach (XmlNode next in properties)
 			{
-				var node = _document.ImportNode(next, true);
-				yield return node;
+				yield return _document.ImportNode(next, true);
 			}
 		}
 

@@ -562,7 +562,7 @@ namespace QUAREVIA.Metadata.Service.Preferences
 
         #endregion
 
-        #region CNST
+        #region Constructors
 
         /// <summary>
         /// Constructor
@@ -582,7 +582,7 @@ namespace QUAREVIA.Metadata.Service.Preferences
         }
         #endregion
 
-        #region HLPRS
+        #region Private methods
 
         /// <summary>
         /// Fills values through Values.Add directly, bypassing SetValue, so copying records no
@@ -789,7 +789,7 @@ namespace QUAREVIA.Metadata.Service.Preferences
 
         #endregion
 
-        #region PUB
+        #region Public methods
 
         /// <summary>
         /// Gets current provider
@@ -876,23 +876,23 @@ namespace QUAREVIA.Metadata.Service.Preferences
                 if (!ReferenceEquals(parentShelf, shelf))
                 {
                     _provider.GetValues(preferencesToRestore, parentShelf.Context);
-                    foreach (PreferenceValue clonedValue in preferencesToRestore)
+                    foreach (PreferenceValue storedValue in preferencesToRestore)
                     {
                         //don't trust external provider implementation to provide non-clone 
                         //values thus clone preferences to be restored
-                        if (!clonedValue.IsEmpty)
+                        if (!storedValue.IsEmpty)
                         {
-                            var value = (PreferenceValue)clonedValue.Clone();
+                            var value = (PreferenceValue)storedValue.Clone();
                             parentShelf.Values[value.DescriptorType] = value;
 
                             PreferenceValue undefinedReferenceValue;
-                            if (undefinedReferenceValues.TryGetValue(clonedValue.DescriptorType, out undefinedReferenceValue))
+                            if (undefinedReferenceValues.TryGetValue(storedValue.DescriptorType, out undefinedReferenceValue))
                             {
                                 undefinedReferenceValue.Value = value.Value;
-                                undefinedReferenceValues.Remove(clonedValue.DescriptorType);
+                                undefinedReferenceValues.Remove(storedValue.DescriptorType);
                             }
                         }
-                        clonedValue.ResetValue();
+                        storedValue.ResetValue();
                     }
                 }
             }
