@@ -207,11 +207,10 @@ namespace QUAREVIA.Metadata.Service.Preferences
         private static void generateIsDefaultProperty(PropertyInfo propInfo, PreferencesPropertyDescriptor descriptor, TypeBuilder implClass)
         {
             PropertyBuilder propBuilder = implClass.DefineProperty(propInfo.Name, propInfo.Attributes, propInfo.PropertyType, null);
-            // Family together with FamANDAssem sets the same bits as Public, and VtableLayoutMask
-            // equals NewSlot. The accessor is therefore public, final, virtual and new-slot, which
-            // lets the runtime bind it to the interface member with the same name and signature.
-            MethodAttributes getSetAttr = MethodAttributes.Family | MethodAttributes.Final | MethodAttributes.Virtual |
-                                           MethodAttributes.HideBySig | MethodAttributes.VtableLayoutMask | MethodAttributes.FamANDAssem | MethodAttributes.SpecialName;
+            // The accessor is public, final, virtual and new-slot, which lets the runtime bind it
+            // to the interface member with the same name and signature.
+            MethodAttributes getSetAttr = MethodAttributes.Public | MethodAttributes.Final | MethodAttributes.Virtual |
+                                           MethodAttributes.HideBySig | MethodAttributes.NewSlot | MethodAttributes.SpecialName;
             MethodBuilder getterBuilder = implClass.DefineMethod(propInfo.GetGetMethod().Name, getSetAttr, propInfo.PropertyType, Type.EmptyTypes);
             ILGenerator getIL = getterBuilder.GetILGenerator();
             MethodInfo getTypeMethod = typeof(Type).GetMethod("GetTypeFromHandle");
@@ -234,8 +233,8 @@ namespace QUAREVIA.Metadata.Service.Preferences
         /// </summary>
         private static void generateCommandMethod(MethodInfo method, PreferencesPropertyDescriptor descriptor, string commandName, TypeBuilder implClass)
         {
-            MethodAttributes methodAttrSet = MethodAttributes.Family | MethodAttributes.Final | MethodAttributes.Virtual |
-                                                MethodAttributes.HideBySig | MethodAttributes.VtableLayoutMask | MethodAttributes.FamANDAssem | MethodAttributes.SpecialName;
+            MethodAttributes methodAttrSet = MethodAttributes.Public | MethodAttributes.Final | MethodAttributes.Virtual |
+                                                MethodAttributes.HideBySig | MethodAttributes.NewSlot | MethodAttributes.SpecialName;
             MethodBuilder methodBuilder = implClass.DefineMethod(method.Name, methodAttrSet, typeof(void), Type.EmptyTypes);
              ILGenerator methodIL = methodBuilder.GetILGenerator();
             MethodInfo getTypeMethod = typeof(Type).GetMethod("GetTypeFromHandle");
@@ -249,9 +248,8 @@ namespace QUAREVIA.Metadata.Service.Preferences
 
         private static void generateConstructor(ICollection<PreferencePropertyInfo> propertiesInfos, TypeBuilder implClass)
         {
-            // The constructor is public, because Family with FamANDAssem is Public, so that
-            // Activator.CreateInstance can call it.
-            ConstructorBuilder ctor = implClass.DefineConstructor(MethodAttributes.HideBySig | MethodAttributes.Family | MethodAttributes.FamANDAssem,
+            // The constructor is public so that Activator.CreateInstance can call it.
+            ConstructorBuilder ctor = implClass.DefineConstructor(MethodAttributes.HideBySig | MethodAttributes.Public,
                                                                   CallingConventions.Standard, Type.EmptyTypes);
             ILGenerator ctorIL = ctor.GetILGenerator();
             MethodInfo getTypeMethod = typeof(Type).GetMethod("GetTypeFromHandle");
@@ -325,8 +323,8 @@ namespace QUAREVIA.Metadata.Service.Preferences
                                              out bool isForGeneralUsageOnly, out bool isReadonly)
         {
             PropertyBuilder propBuilder = implClass.DefineProperty(propInfo.Name, propInfo.Attributes, propInfo.PropertyType, null);
-            MethodAttributes getSetAttr = MethodAttributes.Family | MethodAttributes.Final | MethodAttributes.Virtual |
-                                               MethodAttributes.HideBySig | MethodAttributes.VtableLayoutMask | MethodAttributes.FamANDAssem | MethodAttributes.SpecialName;
+            MethodAttributes getSetAttr = MethodAttributes.Public | MethodAttributes.Final | MethodAttributes.Virtual |
+                                               MethodAttributes.HideBySig | MethodAttributes.NewSlot | MethodAttributes.SpecialName;
             MethodBuilder getterBuilder = implClass.DefineMethod(propInfo.GetGetMethod().Name, getSetAttr, propInfo.PropertyType, Type.EmptyTypes);
             ILGenerator getIL = getterBuilder.GetILGenerator();
             MethodInfo getTypeMethod = typeof(Type).GetMethod("GetTypeFromHandle");
@@ -397,8 +395,8 @@ namespace QUAREVIA.Metadata.Service.Preferences
             cctorILGenerator.Emit(OpCodes.Stsfld, evEventKeyBuilder);
             // generate event add method
             EventBuilder eventBuilder = implClass.DefineEvent(eventName, EventAttributes.None, eventType);
-            MethodAttributes getSetAttr = MethodAttributes.Family | MethodAttributes.Final | MethodAttributes.Virtual |
-                                               MethodAttributes.HideBySig | MethodAttributes.VtableLayoutMask | MethodAttributes.FamANDAssem | MethodAttributes.SpecialName;
+            MethodAttributes getSetAttr = MethodAttributes.Public | MethodAttributes.Final | MethodAttributes.Virtual |
+                                               MethodAttributes.HideBySig | MethodAttributes.NewSlot | MethodAttributes.SpecialName;
             // GetGetMethod(true) is needed because Events is non-public on PreferencesBase.
             MethodInfo eventsMethodInfo = typeof(PreferencesBase).GetProperty("Events", BindingFlags.Instance | BindingFlags.NonPublic).GetGetMethod(true);
             // ComponentModel.EventHandlerList events = this.Events;
