@@ -6,7 +6,6 @@
  * when an instrument is needed, and otherwise from the prices in the placed order's parameters.
  */
 using System;
-using Microsoft.VisualBasic;
 using QUAREVIA;
 using Microsoft.VisualBasic.CompilerServices;
 
@@ -110,7 +109,7 @@ namespace AO_TWAP
 			userId = modConstsAndEnums.TWAP_UENAME + m_AOID.ToString("0000") + (m_Count + 1).ToString("0000");
 			// Takes the smaller of remainder and chunk size: Size 25 with ChunkSize 10 sends 10,
 			// 10, then 5.
-			size = Conversions.ToInteger(Interaction.IIf(m_RemainingSize <= m_AOChunkSize, m_RemainingSize, m_AOChunkSize));
+			size = m_RemainingSize <= m_AOChunkSize ? m_RemainingSize : m_AOChunkSize;
 
 			// order by instrument
 			if (m_NeedInstrument)
@@ -324,16 +323,16 @@ namespace AO_TWAP
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             set
             {
-                System.Timers.ElapsedEventHandler obj = new System.Timers.ElapsedEventHandler(m_Timer_Elapsed);
+                System.Timers.ElapsedEventHandler handler = new System.Timers.ElapsedEventHandler(m_Timer_Elapsed);
                 if (_m_Timer != null)
                 {
-                    _m_Timer.Elapsed -= obj;
+                    _m_Timer.Elapsed -= handler;
                 }
 
                 _m_Timer = value;
                 if (_m_Timer != null)
                 {
-                    _m_Timer.Elapsed += obj;
+                    _m_Timer.Elapsed += handler;
                 }
             }
         }

@@ -8,9 +8,7 @@
  */
 using System;
 using System.Collections;
-using System.Runtime.CompilerServices;
 using QUAREVIA;
-using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 namespace AO_TWAP
 {
@@ -37,8 +35,7 @@ namespace AO_TWAP
 		{
 			try
 			{
-				bool flag = !this.ValidateProperties(props);
-				if (flag)
+				if (!this.ValidateProperties(props))
 				{
 					Console.WriteLine("Error: Invalid parameter");
 				}
@@ -49,30 +46,27 @@ namespace AO_TWAP
 					this.RemoveAllFinalOrders();
 					// For example, after ID 9999 is placed the count is 9999, so it resets to 0
 					// and the next order gets ID 1.
-					bool flag2 = this.m_PlacedOrdersCount == 9999;
-					if (flag2)
+					if (this.m_PlacedOrdersCount == modConstsAndEnums.MAX_ORDERS_COUNT)
 					{
 						this.m_PlacedOrdersCount = 0;
 					}
-					int num = this.m_PlacedOrdersCount + 1;
-					WorkingOrder @object = new WorkingOrder();
-					@object.ID = num;
-					@object.Parameters = @params;
-                    @object.Size = @params.Quantity;
-                    // These indexes follow the order ValidateProperties enforced: 0 is ChunkSize,
-                    // 1 is TimeInterval and 2 is Distance.
-                    @object.ChunkSize = Convert.ToInt32(RuntimeHelpers.GetObjectValue(props[0].Value));
-					@object.TimeInterval = Convert.ToInt32(RuntimeHelpers.GetObjectValue(props[1].Value));
-					@object.Distance = Convert.ToInt32(RuntimeHelpers.GetObjectValue(props[2].Value));
+					int id = this.m_PlacedOrdersCount + 1;
+					WorkingOrder workingOrder = new WorkingOrder();
+					workingOrder.ID = id;
+					workingOrder.Parameters = @params;
+                    workingOrder.Size = @params.Quantity;
+                    // These indexes follow the order ValidateProperties enforced.
+                    workingOrder.ChunkSize = Convert.ToInt32(props[(int)modConstsAndEnums.eOrderProperties.opChunkSize].Value);
+					workingOrder.TimeInterval = Convert.ToInt32(props[(int)modConstsAndEnums.eOrderProperties.opTimeInterval].Value);
+					workingOrder.Distance = Convert.ToInt32(props[(int)modConstsAndEnums.eOrderProperties.opDistance].Value);
 					// On a collision the count still advances, so the next call tries the next ID.
-					bool flag3 = !this.m_WorkingOrdersCollection.ContainsKey(num.ToString("0000"));
-					if (flag3)
+					if (!this.m_WorkingOrdersCollection.ContainsKey(id.ToString("0000")))
 					{
-						this.m_WorkingOrdersCollection.Add(num.ToString("0000"), @object);
+						this.m_WorkingOrdersCollection.Add(id.ToString("0000"), workingOrder);
 						this.m_PlacedOrdersCount++;
 						// Start runs only after the order is in the collection, so later
 						// instrument updates and removals can reach it.
-						@object.Start();
+						workingOrder.Start();
 					}
 					else
 					{
@@ -85,26 +79,21 @@ namespace AO_TWAP
 			{
 				// Any exception, including a failed value conversion in ValidateProperties, is
 				// printed and swallowed. The caller gets no signal that it failed.
-				ProjectData.SetProjectError(ex);
 				Console.WriteLine("Error: " + ex.Message);
-				ProjectData.ClearProjectError();
 			}
 		}
 
 		public void RemoveOrders(eOrderSideFilter order_side_filter, QUAREVIAIntegerCollection gw_account_ids, QUAREVIAStringCollection instrument_names)
 		{
-			// The size works out to Keys.Count, and an empty collection gives an empty array.
-			string[] array = new string[checked(this.m_WorkingOrdersCollection.Keys.Count - 1 + 1)];
-            this.m_WorkingOrdersCollection.Keys.CopyTo(array, 0);
-            string[] array2 = array;
-			for (int i = 0; i < array2.Length; i = checked(i + 1))
+			string[] ids = new string[this.m_WorkingOrdersCollection.Keys.Count];
+            this.m_WorkingOrdersCollection.Keys.CopyTo(ids, 0);
+			for (int i = 0; i < ids.Length; i++)
 			{
-				string id = array2[i];
+				string id = ids[i];
                 WorkingOrder workingOrder = (WorkingOrder)this.m_WorkingOrdersCollection[id];
                 // An order is removed only when all three filters match, and the && stops at the
                 // first mismatch.
-                bool flag = this.CompareOrderSides(order_side_filter, workingOrder.Parameters.Side) && this.FindGWAccountById(gw_account_ids, workingOrder.Parameters.GWAccountID) && this.FindInstrumentByName(instrument_names, workingOrder.Parameters.InstrumentName);
-				if (flag)
+				if (this.CompareOrderSides(order_side_filter, workingOrder.Parameters.Side) && this.FindGWAccountById(gw_account_ids, workingOrder.Parameters.GWAccountID) && this.FindInstrumentByName(instrument_names, workingOrder.Parameters.InstrumentName))
 				{
                     // The timer is stopped before the order leaves the collection.
                     // RemoveAllFinalOrders, by contrast, drops orders without stopping anything.
@@ -121,15 +110,13 @@ namespace AO_TWAP
 		private bool CompareOrderSides(eOrderSideFilter order_side_filter, eOrderSide order_side)
 		{
 			bool result = false;
-			eOrderSideFilter eOrderSideFilter = order_side_filter;
-			if (eOrderSideFilter != eOrderSideFilter.osftAll)
+			if (order_side_filter != eOrderSideFilter.osftAll)
 			{
-				if (eOrderSideFilter != eOrderSideFilter.osftBuy)
+				if (order_side_filter != eOrderSideFilter.osftBuy)
 				{
-					if (eOrderSideFilter == eOrderSideFilter.osftSell)
+					if (order_side_filter == eOrderSideFilter.osftSell)
 					{
-						bool flag = order_side == eOrderSide.osdSell;
-						if (flag)
+						if (order_side == eOrderSide.osdSell)
 						{
 							result = true;
 						}
@@ -137,8 +124,7 @@ namespace AO_TWAP
 				}
 				else
 				{
-					bool flag2 = order_side == eOrderSide.osdBuy;
-					if (flag2)
+					if (order_side == eOrderSide.osdBuy)
 					{
 						result = true;
 					}
@@ -171,8 +157,7 @@ namespace AO_TWAP
 						while (enumerator.MoveNext())
 						{
                             int account_id = Conversions.ToInteger(enumerator.Current);
-							bool flag = account_id == gw_account_id;
-							if (flag)
+							if (account_id == gw_account_id)
 							{
 								result = true;
 								return result;
@@ -212,8 +197,7 @@ namespace AO_TWAP
 							string text = Conversions.ToString(enumerator.Current);
 							// Passing false selects a binary comparison, so instrument names must
 							// match case exactly.
-							bool flag = Operators.CompareString(text, instrument_name, false) == 0;
-							if (flag)
+							if (Operators.CompareString(text, instrument_name, false) == 0)
 							{
 								result = true;
 								return result;
@@ -235,17 +219,15 @@ namespace AO_TWAP
 
 		private void RemoveAllFinalOrders()
 		{
-			string[] array = new string[checked(this.m_WorkingOrdersCollection.Keys.Count - 1 + 1)];
-            this.m_WorkingOrdersCollection.Keys.CopyTo(array, 0);
-            string[] array2 = array;
-			for (int i = 0; i < array2.Length; i = checked(i + 1))
+			string[] ids = new string[this.m_WorkingOrdersCollection.Keys.Count];
+            this.m_WorkingOrdersCollection.Keys.CopyTo(ids, 0);
+			for (int i = 0; i < ids.Length; i++)
 			{
-				string text = array2[i];
-				WorkingOrder workingOrder = (WorkingOrder)this.m_WorkingOrdersCollection[text];
-				bool isFinal = workingOrder.IsFinal;
-				if (isFinal)
+				string id = ids[i];
+				WorkingOrder workingOrder = (WorkingOrder)this.m_WorkingOrdersCollection[id];
+				if (workingOrder.IsFinal)
 				{
-					this.m_WorkingOrdersCollection.Remove(text);
+					this.m_WorkingOrdersCollection.Remove(id);
 				}
 			}
 		}
@@ -271,28 +253,25 @@ namespace AO_TWAP
 		private bool ValidateProperties(QUAREVIAAlgorithmicOrderProperties props)
 		{
 			bool result;
-			if (props.Count != 3)
+			if (props.Count != (int)modConstsAndEnums.eOrderProperties.opCount)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag = Operators.CompareString(props[0].Name, "ChunkSize", false) != 0;
-				if (flag)
+				if (Operators.CompareString(props[(int)modConstsAndEnums.eOrderProperties.opChunkSize].Name, modConstsAndEnums.PROP_CHUNK_SIZE, false) != 0)
 				{
 					result = false;
 				}
 				else
 				{
-					flag = (Operators.CompareString(props[1].Name, "TimeInterval", false) != 0);
-					if (flag)
+					if (Operators.CompareString(props[(int)modConstsAndEnums.eOrderProperties.opTimeInterval].Name, modConstsAndEnums.PROP_TIME_INTERVAL, false) != 0)
 					{
 						result = false;
 					}
 					else
 					{
-						flag = (Operators.CompareString(props[2].Name, "Distance", false) != 0);
-						if (flag)
+						if (Operators.CompareString(props[(int)modConstsAndEnums.eOrderProperties.opDistance].Name, modConstsAndEnums.PROP_DISTANCE, false) != 0)
 						{
 							result = false;
 						}
@@ -300,25 +279,22 @@ namespace AO_TWAP
 						{
 							// A value that cannot convert to Int32 throws here rather than
 							// returning false, and the exception goes to the catch in AddNewOrder.
-							int num = Convert.ToInt32(RuntimeHelpers.GetObjectValue(props[0].Value));
-							bool flag2 = (num < 1 || num > 100);
-							if (flag2)
+							int chunkSize = Convert.ToInt32(props[(int)modConstsAndEnums.eOrderProperties.opChunkSize].Value);
+							if (chunkSize < modConstsAndEnums.PROP_CHUNK_SIZE_MIN || chunkSize > modConstsAndEnums.PROP_CHUNK_SIZE_MAX)
 							{
 								result = false;
 							}
 							else
 							{
-								int num2 = Convert.ToInt32(RuntimeHelpers.GetObjectValue(props[1].Value));
-								bool flag3 = (num2 < 1 || num2 > 3600);
-								if (flag3)
+								int timeInterval = Convert.ToInt32(props[(int)modConstsAndEnums.eOrderProperties.opTimeInterval].Value);
+								if (timeInterval < modConstsAndEnums.PROP_TIME_INTERVAL_MIN || timeInterval > modConstsAndEnums.PROP_TIME_INTERVAL_MAX)
 								{
 									result = false;
 								}
 								else
 								{
-									int num3 = Convert.ToInt32(RuntimeHelpers.GetObjectValue(props[2].Value));
-									bool flag4 = (num3 < 0 || num3 > 1000);
-									if (flag4)
+									int distance = Convert.ToInt32(props[(int)modConstsAndEnums.eOrderProperties.opDistance].Value);
+									if (distance < modConstsAndEnums.PROP_DISTANCE_MIN || distance > modConstsAndEnums.PROP_DISTANCE_MAX)
 									{
 										result = false;
 									}
