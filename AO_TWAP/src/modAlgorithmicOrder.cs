@@ -214,8 +214,8 @@ namespace AO_TWAP
 		}
 		
 		/// <summary>
-		/// Declares the three integer inputs a user fills in for a TWAP order; names, units and
-		/// defaults equal the PROP_ constants in modConstsAndEnums.
+		/// Declares the three integer inputs a user fills in for a TWAP order, with the names, units
+		/// and defaults of the PROP_ constants in modConstsAndEnums.
 		/// </summary>
 		private static void RegisterAlgorithmicOrder()
 		{
@@ -224,35 +224,35 @@ namespace AO_TWAP
 			QUAREVIAAlgorithmicOrderDefinitions AO_defs = CEL.CreateAlgorithmicOrderDefinitions();
 
 			AO_def = AO_defs.CreateDefinition();
-			AO_def.Name = "ChunkSize";
+			AO_def.Name = modConstsAndEnums.PROP_CHUNK_SIZE;
 			AO_def.Type = eAlgorithmicOrderPropertyType.aoptInteger;
-			AO_def.Unit = "Contract";
-			AO_def.DefaultValue = 10;
+			AO_def.Unit = modConstsAndEnums.PROP_CHUNK_SIZE_UNIT;
+			AO_def.DefaultValue = modConstsAndEnums.PROP_CHUNK_SIZE_DEF;
 			AO_defs.Add(AO_def);
 			
 			AO_def = AO_defs.CreateDefinition();
-			AO_def.Name = "TimeInterval";
+			AO_def.Name = modConstsAndEnums.PROP_TIME_INTERVAL;
 			AO_def.Type = eAlgorithmicOrderPropertyType.aoptInteger;
-			AO_def.Unit = "Second";
-			AO_def.DefaultValue = 60;
+			AO_def.Unit = modConstsAndEnums.PROP_TIME_INTERVAL_UNIT;
+			AO_def.DefaultValue = modConstsAndEnums.PROP_TIME_INTERVAL_DEF;
 			AO_defs.Add(AO_def);
 			
 			AO_def = AO_defs.CreateDefinition();
-			AO_def.Name = "Distance";
+			AO_def.Name = modConstsAndEnums.PROP_DISTANCE;
 			AO_def.Type = eAlgorithmicOrderPropertyType.aoptInteger;
-			AO_def.Unit = "Tick";
-			AO_def.DefaultValue = 0;
+			AO_def.Unit = modConstsAndEnums.PROP_DISTANCE_UNIT;
+			AO_def.DefaultValue = modConstsAndEnums.PROP_DISTANCE_DEF;
 			AO_defs.Add(AO_def);
 			
-			// This GUID string must be the same one UnRegisterAlgorithmicOrder passes, so that
-			// unregistration at exit targets this registration.
-			CEL.RegisterAlgorithmicOrder("{880F241A-8007-11DD-8436-865A56D89593}", "Time Weighted Average Price", "TWAP", "Time Weighted Average Price Algorithmic Order", AO_defs, 1);
+			// UnRegisterAlgorithmicOrder passes the same GUID, so that unregistration at exit
+			// targets this registration.
+			CEL.RegisterAlgorithmicOrder(modConstsAndEnums.TWAP_GUID, "Time Weighted Average Price", "TWAP", "Time Weighted Average Price Algorithmic Order", AO_defs, 1);
 		}
 
 		private static void UnRegisterAlgorithmicOrder()
 		{
 			Console.WriteLine("Unregistering TWAP algorithmic order...");
-			CEL.UnregisterAlgorithmicOrder("{880F241A-8007-11DD-8436-865A56D89593}");
+			CEL.UnregisterAlgorithmicOrder(modConstsAndEnums.TWAP_GUID);
 		}
 
 		/// <summary>
