@@ -2,11 +2,13 @@
  * Stand-in for Windows' SetConsoleCtrlHandler (Kernel32), which Linux does not have. The TWAP
  * program maps Kernel32 to this library with a <dllmap> in its .exe.config. Ctrl+C (SIGINT) is
  * handed to the registered handler as CTRL_C_EVENT (0) and SIGTERM as CTRL_CLOSE_EVENT (2). The
- * signal handler only writes the code to a pipe; a thread of this library reads it and calls the
- * handler, since managed code cannot run inside a signal handler.
+ * signal handler only writes the code to a pipe, since managed code cannot run inside a signal
+ * handler. A thread of this library reads it and starts a thread of its own for each call of the
+ * handler, so that the reading thread never joins the runtime, which would wait for it at exit.
  */
 #include <pthread.h>
 #include <signal.h>
+#include <stdint.h>
 #include <string.h>
 #include <unistd.h>
 
@@ -22,13 +24,20 @@ static void on_signal(int signal_number)
     (void)written;
 }
 
+static void *call_handler(void *code)
+{
+    registered((int)(intptr_t)code);
+    return 0;
+}
+
 static void *dispatch(void *unused)
 {
     unsigned char code;
+    pthread_t thread;
     (void)unused;
     while (read(pipe_fds[0], &code, 1) == 1) {
-        if (registered)
-            registered(code);
+        if (registered && pthread_create(&thread, 0, call_handler, (void *)(intptr_t)code) == 0)
+            pthread_detach(thread);
     }
     return 0;
 }
