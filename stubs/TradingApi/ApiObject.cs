@@ -361,14 +361,43 @@ namespace QUAREVIA
 			_loop.BeginInvoke(action);
 		}
 
+		[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
+		private struct PollFd
+		{
+			public int Fd;
+			public short Events;
+			public short ReturnedEvents;
+		}
+
+		private const short POLLIN = 1;
+
+		[System.Runtime.InteropServices.DllImport("libc")]
+		private static extern int poll(ref PollFd fds, uint count, int timeout);
+
 		private void readInput()
 		{
 			// Not Console.In: at a terminal that starts Mono's console driver, whose SIGINT handler would take Ctrl+C from ConsoleCtrl
 			var input = new System.IO.StreamReader(Console.OpenStandardInput());
-			string line;
-			while ((line = input.ReadLine()) != null)
+			var standardInput = new PollFd { Fd = 0, Events = POLLIN };
+			while (true)
 			{
-				Execute(line);
+				// Waits for input in polls of a tenth of a second, not in a read: at exit Mono ends this
+				// thread, and a read it fails to interrupt would keep the program from ending.
+				if (poll(ref standardInput, 1, 100) <= 0)
+				{
+					continue;
+				}
+				// Lines already read ahead are taken before the next poll.
+				do
+				{
+					string line = input.ReadLine();
+					if (line == null)
+					{
+						return;
+					}
+					Execute(line);
+				}
+				while (input.Peek() >= 0);
 			}
 		}
 	}
